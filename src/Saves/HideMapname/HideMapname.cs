@@ -200,11 +200,10 @@ namespace Celeste.Mod.ZalvaRix.Saves.HideMapname {
             System.Collections.IEnumerator origEnum = orig(self, from);
             while (origEnum.MoveNext()) yield return origEnum.Current;
             
-            // OuiInstance is only set the first time, so it keeps the first OuiFileSelect seen.
-            if (HideMapnameScene.Instance == null) {
+            // OuiInstance follows the OuiFileSelect being entered, as a new one is built after a level.
+            if (HideMapnameScene.Instance == null)
                 HideMapnameScene.Instance = new HideMapnameScene();
-                HideMapnameScene.OuiInstance = self;
-            }
+            HideMapnameScene.OuiInstance = self;
             self.Scene.Add((Monocle.Entity)HideMapnameScene.Instance);
         }
 
