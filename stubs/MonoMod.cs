@@ -6,7 +6,7 @@ using System.Reflection.Emit;
 using HarmonyLib;
 
 namespace MonoMod.Cil {
-    public enum MoveType { Before, After }
+    public enum MoveType { After }
 
     public class ILLabel {
         public Label Target;
@@ -37,11 +37,11 @@ namespace MonoMod.Cil {
             Context = context;
         }
 
-        // Searches from the cursor for the predicates matching instructions in a row.
+        // Searches from the cursor for instructions in a row that match the predicates, and moves after them.
         public bool TryGotoNext(MoveType move, params Func<CodeInstruction, bool>[] predicates) {
             for (int i = Index; i + predicates.Length <= Context.Instrs.Count; i++) {
                 if (Enumerable.Range(0, predicates.Length).All(k => predicates[k](Context.Instrs[i + k]))) {
-                    Index = move == MoveType.After ? i + predicates.Length : i;
+                    Index = i + predicates.Length;
                     return true;
                 }
             }
