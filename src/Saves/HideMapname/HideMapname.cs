@@ -178,9 +178,9 @@ namespace Celeste.Mod.ZalvaRix.Saves.HideMapname {
             ))
                 return;
 
-            ILLabel ilc_IL_0075 = null;
+            ILLabel after_mapname = null;
             if (!ilc.TryGotoNext(MoveType.After,
-                instr => instr.MatchBge(out ilc_IL_0075) // Skip to the part when it wants to display FurthestArea
+                instr => instr.MatchBge(out after_mapname) // Skip to the part when it wants to display FurthestArea
             ))
                 return;
             
@@ -190,7 +190,7 @@ namespace Celeste.Mod.ZalvaRix.Saves.HideMapname {
             ilc.Emit(Mono.Cecil.Cil.OpCodes.Ldfld, typeof(OuiFileSelectSlot).GetField("FileSlot")); // FileSlot, for savefile index
             
             ilc.EmitDelegate<Func<int, bool>>(Functions.IsHiddenDefaultPath);
-            ilc.Emit(Mono.Cecil.Cil.OpCodes.Brtrue, ilc_IL_0075.Target);
+            ilc.Emit(Mono.Cecil.Cil.OpCodes.Brtrue, after_mapname.Target);
             
             return;
         }
