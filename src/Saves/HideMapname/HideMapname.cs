@@ -204,13 +204,13 @@ namespace Celeste.Mod.ZalvaRix.Saves.HideMapname {
             if (HideMapnameScene.Instance == null)
                 HideMapnameScene.Instance = new HideMapnameScene();
             HideMapnameScene.OuiInstance = self;
-            self.Scene.Add((Monocle.Entity)HideMapnameScene.Instance);
+            self.Scene.Add(HideMapnameScene.Instance);
         }
 
         // Removes scene that handle the button presses
         private static System.Collections.IEnumerator ModLeave(On.Celeste.OuiFileSelect.orig_Leave orig, Celeste.OuiFileSelect self, Celeste.Oui next) {
             if (HideMapnameScene.Instance != null)
-                self.Scene.Remove((Monocle.Entity)HideMapnameScene.Instance);
+                self.Scene.Remove(HideMapnameScene.Instance);
 
             // The leave routine is started immediately instead of being waited on, so the menu can
             // move on while it runs.
