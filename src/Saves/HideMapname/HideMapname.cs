@@ -130,10 +130,10 @@ namespace Celeste.Mod.ZalvaRix.Saves.HideMapname {
             if (!ModFilesFunctions.FileExists(FILENAME))
                 ModFilesFunctions.WriteFile(FILENAME, "");
 
-            int[] tmp = Functions.GetHiddenSaves(FILENAME);
+            int[] hidden_saves = Functions.GetHiddenSaves(FILENAME);
             HiddenSaves = new List<int>();
-            if (tmp != null)
-                HiddenSaves = new List<int>(tmp);
+            if (hidden_saves != null)
+                HiddenSaves = new List<int>(hidden_saves);
         }
 
         public override void Update() {
